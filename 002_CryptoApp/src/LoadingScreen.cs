@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LoadingScreen : MonoBehaviour {
+	
+	/// <summary>
+	/// Hint strings are assigned in the Inspector.
+	/// </summary>
+	public string[] hints;	
+	private TextMesh hintText;
+	
+	void Start () {
+	}
+	
+}
