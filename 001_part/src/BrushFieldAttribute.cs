@@ -4,6 +4,8 @@ using UnityEngine;
 	[Serializable]
 	public partial class BrushFieldAttribute: PropertyAttribute
 	{
+		public bool hideAlias;
+		public bool showMaster;
 		public BrushFieldAttribute(){}
 		/// <summary>
 		/// Sets both display flags; the empty constructor leaves them at their defaults.

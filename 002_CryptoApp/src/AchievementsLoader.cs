@@ -88,6 +88,17 @@ public class AchievementsLoader : MonoBehaviour
         {
             PlayerPrefs.SetInt("MaxSpeedAch", 0);
         }
+        if (PlayerPrefs.HasKey("Part0") == false)
+        {
+            PlayerPrefs.SetInt("Part0", 1);
+        }
+        for (int i = 1; i <= 60; i++)
+        {
+            if (PlayerPrefs.HasKey("Level" + i.ToString() + "Score") == false)
+            {
+                PlayerPrefs.SetInt("Level" + i.ToString() + "Score", 0);
+            }
+        }
         // GameRow is set to 0 at every start, whether or not it existed.
         if (PlayerPrefs.HasKey("GameRow") == false)
         {

@@ -95,9 +95,7 @@ public class AchievementsObject : MonoBehaviour
         }
             // Runs for both states, so a locked trophy still gets its description.
             achievementDescription = PlayerPrefs.GetString("Ach_Desc" + achievementID.ToString());
-            // The reward was saved with SetInt, so reading it with GetString does not return that
-            // number.
-            moneyReward = PlayerPrefs.GetString("Ach_Reward" + achievementID.ToString());
+            moneyReward = PlayerPrefs.GetInt("Ach_Reward" + achievementID.ToString()).ToString();
     }
 
     /// <summary>

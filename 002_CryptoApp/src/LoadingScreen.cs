@@ -9,6 +9,8 @@ public class LoadingScreen : MonoBehaviour {
 	private TextMesh hintText;
 	
 	void Start () {
+		hintText = GetComponentInChildren<TextMesh>();
+		hintText.text = hints[Random.Range(0, hints.Length)];
 	}
 	
 }
