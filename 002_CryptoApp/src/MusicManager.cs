@@ -46,9 +46,7 @@ public class MusicManager : MonoBehaviour {
 	}
 
 	IEnumerator FadeAndPlay(AudioClip clip){
-		if(audio.isPlaying){
-			yield return StartCoroutine(FadeVolume(0, fadeTime));
-		}
+		yield return StartCoroutine(FadeVolume(0, fadeTime));
 		AudioClip stopped = audio.clip;
 		audio.Stop();
 		if(clip == null && nextClip != stopped){
