@@ -102,11 +102,12 @@ public class Host
             string shows = "";
             if (go.GetComponent<TextMesh>() != null) shows += " text \"" + go.GetComponent<TextMesh>().text + "\"";
             if (go.GetComponent<tk2dTextMesh>() != null) shows += " text \"" + go.GetComponent<tk2dTextMesh>().shown + "\"";
-            if (go.guiText != null) shows += " text \"" + go.guiText.text + "\"";
+            if (go.GetComponent<GUIText>() != null) shows += " text \"" + go.GetComponent<GUIText>().text + "\"";
             tk2dSprite sprite = go.GetComponent<tk2dSprite>();
             if (sprite != null && sprite.spriteId >= 0) shows += " sprite " + tk2dSprite.names[sprite.spriteId];
             if (go.GetComponent<tk2dUIToggleButton>() != null) shows += go.GetComponent<tk2dUIToggleButton>().IsOn ? " on" : " off";
-            if (go.audio != null && go.audio.isPlaying) shows += " playing " + go.audio.clip.name;
+            AudioSource audio = go.GetComponent<AudioSource>();
+            if (audio != null && audio.isPlaying) shows += " playing " + audio.clip.name;
             if (go.renderer != null && go.renderer.material != null) shows += " material " + go.renderer.material.name;
             if (go.renderer != null && !go.renderer.enabled) shows += " (hidden)";
             if (go.collider != null && !go.collider.enabled) shows += " (collider off)";

@@ -82,7 +82,7 @@ public class JobTests : GameTest
         Assert.Equal(0, Count("CoinFX(Clone)"));
         Assert.True(Controller.GetTime() > 1);
         Assert.Equal("Wall0", Get<Renderer>("WallMesh").material.name);
-        Assert.StartsWith("30.00 FPS", Obj("FPS").guiText.text);
+        Assert.StartsWith("30.00 FPS", Get<GUIText>("FPS").text);
     }
 
     [Fact]
@@ -96,7 +96,7 @@ public class JobTests : GameTest
         GameObject player = Obj("Player");
         Assert.Equal(new[] { "Body2(Clone)", "Crou2(Clone)", "Mehmaz2(Clone)" },
             player.GetComponentsInChildren<Part>().Select(p => p.gameObject.name));
-        Assert.Equal(1 + 3 * 4, player.rigidbody.mass);
+        Assert.Equal(1 + 3 * 4, player.GetComponent<Rigidbody>().mass);
         Assert.Equal(10 + 3 * 2, player.GetComponent<PlayerManager>().defaultSpeed);
         Assert.Equal(1, player.GetComponent<PlayerManager>().Bounce);
     }

@@ -113,16 +113,12 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public GUIText guiText { get { return GetComponent<GUIText>(); } }
     }
 
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         internal virtual bool bringsRenderer { get { return false; } }
 
         public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
@@ -131,9 +127,9 @@ namespace UnityEngine
 
         public Collider collider { get { return gameObject.collider; } }
         public Renderer renderer { get { return gameObject.renderer; } }
-        public AudioSource audio { get { return gameObject.audio; } }
-        public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
-        public GUIText guiText { get { return gameObject.guiText; } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+        public GUIText guiText { get { return GetComponent<GUIText>(); } }
     }
 
     public class Behaviour : Component
