@@ -119,6 +119,13 @@ public class Host
     {
         var host = new Host(args.Length > 0 ? args[0] : null);
         string line;
-        while ((line = Console.ReadLine()) != null) host.Command(line);
+        while ((line = Console.ReadLine()) != null)
+        {
+            try { host.Command(line); }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("bad command: " + line);
+            }
+        }
     }
 }

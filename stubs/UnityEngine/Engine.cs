@@ -129,7 +129,11 @@ namespace UnityEngine
 
         internal static void RequestLoad(string name, AsyncOperation op)
         {
-            if (scenes.All(s => s.Key != name)) throw new ArgumentException("Scene '" + name + "' is not in the build order");
+            if (scenes.All(s => s.Key != name))
+            {
+                Debug.Log("Scene '" + name + "' couldn't be loaded: it is not in the build order");
+                return;
+            }
             pendingScene = name;
             pendingLoad = op;
         }
