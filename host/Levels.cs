@@ -59,8 +59,6 @@ public static partial class Scenes
         controller.camZoom = Obj("CamZoom", null, null, V(0, 2, -4)).transform;
         controller.gameCamPosition = Obj("GameCamPosition", null, null, V(0, 5, -10)).transform;
         controller.gameCamPosition.rotation = Quaternion.Euler(20, 0, 0);
-        controller.tweenStart = controller.camZoom;
-        controller.tweenEnd = controller.gameCamPosition;
 
         Camera cam = MainCamera();
         MouseOrbitImproved orbit = Add<MouseOrbitImproved>(cam.gameObject);
@@ -134,7 +132,6 @@ public static partial class Scenes
         g.workshopPanel = Obj("WorkshopPanel", null, null, V(0, -10, 0));
         g.workshopFinalPosition = V(0, -3, 0);
         g.FBButtonPanel = Obj("FBButtonPanel", null, null, V(0, -12, 0));
-        g.FBFinalPosition = V(0, -4, 0);
         g.starScoreFeedback = Enumerable.Range(0, 4).Select(i => Obj("StarFX" + i, gui)).ToArray();
         g.multipliersFeedback = Enumerable.Range(0, 5).Select(i => Obj("MultiplierFX" + i, gui)).ToArray();
         foreach (GameObject fx in g.starScoreFeedback.Concat(g.multipliersFeedback)) fx.SetActive(false);
@@ -151,7 +148,6 @@ public static partial class Scenes
         g.pauseCounterSound = new AudioClip("counter");
         g.clickSound = new AudioClip("click");
         g.panelWhooshSound = new AudioClip("panel");
-        g.sliderWhooshSound = new AudioClip("sliderWhoosh");
         g.pauseWhooshSound = new AudioClip("pauseWhoosh");
         g.FBPanelSound = new AudioClip("fb");
         return g;

@@ -1,7 +1,6 @@
 // The game's scenes, built in code as the engine's editor would have saved them: the objects the
 // scripts look up, with their names, tags and every field they read. Art and sound are blank
 // placeholders.
-using System;
 using System.Linq;
 using UnityEngine;
 
@@ -50,7 +49,7 @@ public static partial class Scenes
 
     static AudioClip[] Clips(string name, int count) { return Enumerable.Range(0, count).Select(i => new AudioClip(name + i)).ToArray(); }
 
-    static Camera MainCamera(string tag = "MainCamera") { return Add<Camera>(Obj("Main Camera", null, tag, V(0, 1, -10))); }
+    static Camera MainCamera() { return Add<Camera>(Obj("Main Camera", null, "MainCamera", V(0, 1, -10))); }
 
     static GameObject MusicPrefab()
     {
