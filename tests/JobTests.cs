@@ -54,8 +54,10 @@ public class JobTests : GameTest
         Assert.Equal("level_locked", Sprite("LevelButton#3/On"));
         Run("send LevelButton#3 GoToLevel", "wait 1");
         Assert.Equal("LevelSelector1", Application.loadedLevelName);
-        Run("send LevelButton#2 GoToLevel", "wait 0.2");
+        int loads = Engine.SceneLoads;
+        Run("send LevelButton#2 GoToLevel", "wait 1");
         Assert.Equal("Rimini_LevelDesign_tmp 2", Application.loadedLevelName);
+        Assert.Equal(loads + 1, Engine.SceneLoads);
         Run("scene LevelSelector1", "send LevelButton GoToMenu");
         Assert.Equal("WorldMap", Application.loadedLevelName);
     }

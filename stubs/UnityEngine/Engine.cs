@@ -111,8 +111,8 @@ namespace UnityEngine
                 else if (o is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
             }
             destroyQueue.Clear();
-            coroutines.RemoveAll(c => c.owner.destroyed);
             if (pendingScene != null) Load();
+            coroutines.RemoveAll(c => c.owner.destroyed);
         }
 
         static void Remove(GameObject go)
