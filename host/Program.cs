@@ -93,7 +93,8 @@ public class Host
             File.WriteAllLines(prefsFile, PlayerPrefs.values.Select(p => p.Key + "\t" + (p.Value is int ? "int" : "string") + "\t" + p.Value));
     }
 
-    /// <summary>The screen: each active object with its position and what it shows.</summary>
+    /// <summary>The screen and the speakers: each active object with its position, what it shows
+    /// and the sounds it played since the last look; the level's state and the top's values.</summary>
     static void Look()
     {
         Console.WriteLine("scene " + Application.loadedLevelName);
@@ -108,6 +109,12 @@ public class Host
             if (go.GetComponent<tk2dUIToggleButton>() != null) shows += go.GetComponent<tk2dUIToggleButton>().IsOn ? " on" : " off";
             AudioSource audio = go.GetComponent<AudioSource>();
             if (audio != null && audio.isPlaying) shows += " playing " + audio.clip.name;
+            if (audio != null && audio.played.Count > 0) shows += " sounds " + string.Join(",", audio.played.Select(c => c.name));
+            audio?.played.Clear();
+            if (go.GetComponent<GameManager>() != null) shows += " state " + go.GetComponent<GameManager>().GetState();
+            PlayerManager top = go.GetComponent<PlayerManager>();
+            if (top != null) shows += string.Format(CultureInfo.InvariantCulture, " speed {0:0.###} mass {1:0.###} Bounce {2} Magnet {3} Fall {4}",
+                top.defaultSpeed, top.rigidbody.mass, top.Bounce, top.Magnet, top.Fall);
             if (go.renderer != null && go.renderer.material != null) shows += " material " + go.renderer.material.name;
             if (go.renderer != null && !go.renderer.enabled) shows += " (hidden)";
             if (go.collider != null && !go.collider.enabled) shows += " (collider off)";

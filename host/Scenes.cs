@@ -98,12 +98,12 @@ public static partial class Scenes
     static readonly ButtonType[] partTypes = { ButtonType.Body, ButtonType.Crou, ButtonType.Mehmaz };
 
     /// <summary>The part behind wardrobe button k of a type: the first of each type is part 0 (free),
-    /// the others are priced by their part id, the second has a magnet weakness and the third is
-    /// of set 1 with the bounce bonus.</summary>
+    /// the others are priced by their part id, the second has the fall bonus and a magnet weakness
+    /// and the third is of set 1 with the bounce bonus.</summary>
     static int PartID(ButtonType type, int k) { return k == 0 ? 0 : 1 + 2 * (int)type + k - 1; }
     static int Mass(int k) { return 2 + k; }
     static int Speed(int k) { return 4 - k; }
-    static TopFlags Bonus(int k) { return k == 2 ? TopFlags.noBounce : TopFlags.disabled; }
+    static TopFlags Bonus(int k) { return k == 2 ? TopFlags.noBounce : k == 1 ? TopFlags.noFall : TopFlags.disabled; }
     static TopFlags Weakness(int k) { return k == 1 ? TopFlags.weakMagnet : TopFlags.disabled; }
 
     /// <summary>The part prefabs of one type, shared by Customize and the levels: element k is

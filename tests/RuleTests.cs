@@ -114,6 +114,19 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void SetFlagsNeedThreeMatchingPartsAndWeaknessesCountDown()
+    {
+        foreach (string key in new[] { "BodyID", "CrouID", "MehmazID" }) PlayerPrefs.SetInt(key, 1);
+        Run("scene Rimini_LevelDesign_tmp 0");
+        PlayerManager top = Get<PlayerManager>("Player");
+        Assert.Equal(new[] { 0, -1, 1 }, new[] { top.Bounce, top.Magnet, top.Fall });
+        PlayerPrefs.SetInt("MehmazID", 2);
+        Run("scene Rimini_LevelDesign_tmp 0");
+        top = Get<PlayerManager>("Player");
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { top.Bounce, top.Magnet, top.Fall });
+    }
+
+    [Fact]
     public void MusicManagerFadesStopsAndQueues()
     {
         MusicManager music = Get<MusicManager>("Music");
