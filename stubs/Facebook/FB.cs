@@ -17,8 +17,7 @@ public delegate void FacebookDelegate(FBResult result);
 public class FBResult
 {
     public string Text { get; }
-    public string Error { get; }
-    public FBResult(string text, string error) { Text = text; Error = error; }
+    public FBResult(string text) { Text = text; }
 }
 
 public static class FB
@@ -43,7 +42,7 @@ public static class FB
         AccessToken = Guid.NewGuid().ToString("N");
         IsLoggedIn = true;
         WWW.handlers[GraphHost] = Profile;
-        callback(new FBResult("", null));
+        callback(new FBResult(""));
     }
 
     /// <summary>The Graph host: "/USERID?access_token=TOKEN" gives {"id", "name"}.</summary>
@@ -58,9 +57,9 @@ public static class FB
     public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback, Dictionary<string, string> formData)
     {
         if (IsLoggedIn && query == "/me?fields=email")
-            callback(new FBResult(JsonSerializer.Serialize(new Dictionary<string, string> { { "id", UserId }, { "email", userName + "@localhost" } }), null));
+            callback(new FBResult(JsonSerializer.Serialize(new Dictionary<string, string> { { "id", UserId }, { "email", userName + "@localhost" } })));
         else
-            callback(new FBResult("", IsLoggedIn ? "unsupported request" : "not logged in"));
+            callback(new FBResult(""));
     }
 
     public static void Feed(string toId, string link, string linkName, string linkCaption, string linkDescription,
