@@ -194,7 +194,8 @@ public class AchievementsObject : MonoBehaviour
 
     /// <summary>
     /// Gets the player's name from the Graph API, posts a feed story with this trophy, then grants
-    /// Achievement38. The flag is set once the feed call is made, whatever the share result.
+    /// Achievement38. The flag is set once the feed call is made, whatever the share result; a failed
+    /// profile request ends it before the feed.
     /// </summary>
     private IEnumerator getName()
     {
@@ -202,6 +203,7 @@ public class AchievementsObject : MonoBehaviour
         url += "?access_token=" + FB.AccessToken;
         WWW www = new WWW(url);
         yield return www;
+        if (www.error != null) yield break;
         JSONObject json = JSONObject.Parse(www.text);
         UserName = json.GetString("name");
 

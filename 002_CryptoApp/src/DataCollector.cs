@@ -80,6 +80,7 @@ public class DataCollector : MonoBehaviour
 
             //Wait until the Download is complete
             yield return www;
+            if (www.error != null) yield break;
 
             // The name comes from this plain Graph request. The email needs the separate FB.API
             // call below.

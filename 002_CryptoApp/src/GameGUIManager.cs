@@ -478,6 +478,7 @@ public class GameGUIManager : MonoBehaviour {
       url = url + "?access_token=" + FB.AccessToken;
       WWW www = new WWW(url);
       yield return www;
+      if (www.error != null) yield break;
       // The display name from the Graph API response is inserted into the shared text along with
       // the level and rounded play time.
       JSONObject json = JSONObject.Parse(www.text);

@@ -104,8 +104,8 @@ public class MouseOrbitImproved : MonoBehaviour {
 				RaycastHit hit;
 				if (Physics.Linecast (target.position, transform.position, out hit)){
 					// When something lies between the target and the camera, the stored distance
-					// shrinks by the hit distance.
-					distance -=hit.distance;
+					// shrinks by the hit distance, kept within its limits.
+					distance = Mathf.Clamp(distance - hit.distance, distanceMin, distanceMax);
 				}
 				Vector3 negDistance = new Vector3 (0.0f, 0.0f, -distance);
 				Vector3 position = rotation * negDistance + target.position;

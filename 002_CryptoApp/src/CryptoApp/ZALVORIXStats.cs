@@ -67,12 +67,12 @@ namespace CryptoApp
 			// result contains the JSON built thanks to the dictonnary
 			string result = string.Empty;
 			result += "{";//Starting the JSON
-			// Keys and values are concatenated unescaped, so a quote or backslash in any of them
-			// breaks the JSON.
+			// Values are escaped as JSON strings; the table name and keys, fixed in the code, go in
+			// as they are.
 			result += "\"__type__\": \"" + tableName + "\"";
 			foreach (KeyValuePair<string, string> entry in dataDico) {
 				result += "," + Environment.NewLine;
-				result += "\"" +entry.Key+ "\": \"" +entry.Value+ "\"";
+				result += "\"" +entry.Key+ "\": \"" +System.Web.HttpUtility.JavaScriptStringEncode(entry.Value)+ "\"";
 			}
 			result += "}";//Ending the JSON
 
