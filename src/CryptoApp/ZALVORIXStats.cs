@@ -42,8 +42,7 @@ namespace CryptoApp
 			form.AddField("q", queryData);
 			// The request starts here and is returned unawaited; sendStats ignores it, so nothing
 			// sets debugResponse.
-			WWW www = new WWW(url, form);
-			return www;
+			return new WWW(url, form);
 		}
 
 
@@ -77,12 +76,9 @@ namespace CryptoApp
 			result += "}";//Ending the JSON
 
 			//encrypt the json
-			string strPublicKey;
-			string strEncryptedText;
-			strPublicKey = publicToken;
 			// RSA with PKCS#1 v1.5 padding takes at most modulus bytes minus 11 in one block, e.g.
 			// 117 bytes for a 1024-bit key; a longer UTF-8 JSON makes Encrypt throw.
-			strEncryptedText = EncryptText(result, keySize, getPubKey());
+			string strEncryptedText = EncryptText(result, keySize, getPubKey());
 		
 			//send to server
 			POST (statsURL, strEncryptedText);
