@@ -15,7 +15,7 @@ public class MeshLoader : MonoBehaviour {
 
     //Stats Coumputing Variables
 
-    private int bouceFlag,magnetFlag, fallFlag; //Flags Pour la meilleur liste déroulante du monde: -3 pour Weak, +3 pour Bonus
+    private int bounceFlag,magnetFlag, fallFlag; //Flags Pour la meilleur liste déroulante du monde: -3 pour Weak, +3 pour Bonus
 
     private GameManager controller;
 
@@ -78,13 +78,13 @@ public class MeshLoader : MonoBehaviour {
 
         // Stats are found through GetComponentsInChildren, so this must run after the parts are
         // instantiated.
-        IniStats();
+        InitStats();
     }
     /// <summary>
     /// Each Part's mass adds to the rigidbody mass. Its speed adds to defaultSpeed unless the
     /// duplicator is on.
     /// </summary>
-    void IniStats()
+    void InitStats()
     {
         Part[] parts = this.GetComponentsInChildren<Part>();
 
@@ -103,11 +103,11 @@ public class MeshLoader : MonoBehaviour {
                 // Across all parts, a matching bonus adds 1 and a matching weakness subtracts 1.
                 // Only an exact total of 3 or -3 sets a flag. For example, three noBounce parts
                 // give Bounce 1, while two noBounce parts give nothing.
-                bouceFlag ++;  
+                bounceFlag ++;  
             }
             if (i.weaknessFlag == TopFlags.weakBounce)
             {
-                bouceFlag --;  
+                bounceFlag --;  
             }
 
             //Fall Flag
@@ -130,11 +130,11 @@ public class MeshLoader : MonoBehaviour {
 
         Debug.Log("Chain Flag: " + fallFlag);
 
-        if (bouceFlag == 3)
+        if (bounceFlag == 3)
         {
             this.gameObject.GetComponent<PlayerManager>().SetFlag("Bounce", 1);
         }
-        if (bouceFlag == -3)
+        if (bounceFlag == -3)
         {
             this.gameObject.GetComponent<PlayerManager>().SetFlag("Bounce", -1);
         }

@@ -38,7 +38,7 @@ public class Part : MonoBehaviour {
         return bonusFlag;
     }
 
-    public TopFlags getWeaknesFlag()
+    public TopFlags getWeaknessFlag()
     {
         return weaknessFlag;
     }
