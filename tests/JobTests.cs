@@ -5,11 +5,11 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of JOBS.md, through the host's scenes and commands.</summary>
+/// <summary>One test for each job the game offers, through the host's scenes and commands.</summary>
 public class JobTests : GameTest
 {
     [Fact]
-    public void Job01_FirstRunDefaultsAndTextsAreWrittenAndKept()
+    public void FirstRunDefaultsAndTextsAreWrittenAndKept()
     {
         Assert.Equal(1, Pref("Part0"));
         Assert.True(Enumerable.Range(1, 60).All(i => PlayerPrefs.HasKey("Level" + i + "Score") && Pref("Level" + i + "Score") == 0));
@@ -26,7 +26,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_MusicAndSoundTogglesFlipPrefsButtonsAndPlayback()
+    public void MusicAndSoundTogglesFlipPrefsButtonsAndPlayback()
     {
         AudioSource music = Get<AudioSource>("Music");
         Assert.True(music.isPlaying);
@@ -45,7 +45,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_LevelSelectorShowsStarsOpensUnlockedLevelsOnly()
+    public void LevelSelectorShowsStarsOpensUnlockedLevelsOnly()
     {
         PlayerPrefs.SetInt("LevelsUnlocked", 2);
         PlayerPrefs.SetInt("Level1Score", 2);
@@ -63,7 +63,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_PlayingALevelRunsIntroGaugeTimerAndPickups()
+    public void PlayingALevelRunsIntroGaugeTimerAndPickups()
     {
         PlayerPrefs.SetInt("LevelsUnlocked", 3);
         Run("scene Rimini_LevelDesign_tmp 3");
@@ -88,7 +88,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_TheLevelsTopIsBuiltFromTheSavedSet()
+    public void TheLevelsTopIsBuiltFromTheSavedSet()
     {
         PlayerPrefs.SetInt("Money", 1200);
         Run("scene Customize", "send Body2 OnMouseUpAsButton", "send Crou2 OnMouseUpAsButton",
@@ -104,7 +104,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_LevelEndScoresAndSaves()
+    public void LevelEndScoresAndSaves()
     {
         PlayerPrefs.SetInt("Money", 50);
         Finish(3);
@@ -119,7 +119,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_PauseResumeAndReplay()
+    public void PauseResumeAndReplay()
     {
         Play(3);
         Run("wait 0.5", "tap", "wait 0.5");
@@ -145,7 +145,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_LeavingALevel()
+    public void LeavingALevel()
     {
         Finish(3);
         Run("send GUI NextLevel", "wait 0.8");
@@ -163,7 +163,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_InPlayAchievementsAndEndTrophies()
+    public void InPlayAchievementsAndEndTrophies()
     {
         Play(3);
         Run("send AchManager isDead Saw", "wait 1.5");
@@ -183,7 +183,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_AchievementsMenuShowsOpenAndLockedTrophies()
+    public void AchievementsMenuShowsOpenAndLockedTrophies()
     {
         PlayerPrefs.SetInt("Achievement3", 1);
         PlayerPrefs.SetInt("LastSceneID", 5);
@@ -201,7 +201,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_WardrobeChoosesBuysAndSaves()
+    public void WardrobeChoosesBuysAndSaves()
     {
         Run("scene Customize");
         float speedPos = Obj("SpeedSlider").transform.position.x;
@@ -221,7 +221,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_SharingALevelAndATrophy()
+    public void SharingALevelAndATrophy()
     {
         var output = new StringWriter();
         TextWriter console = Console.Out;
@@ -240,7 +240,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_StatsArePostedEncrypted()
+    public void StatsArePostedEncrypted()
     {
         var blocks = new List<int>();
         var receive = WWW.handlers["stats.example"];
@@ -261,14 +261,14 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_CreditsShowTheirText()
+    public void CreditsShowTheirText()
     {
         Run("scene Credits");
         Assert.StartsWith("Trombiya est un jeu 100% marocain", Get<TextMesh>("Credits").text);
     }
 
     [Fact]
-    public void Job15_CornersArePinnedToTheScreen()
+    public void CornersArePinnedToTheScreen()
     {
         Run("scene Rimini_LevelDesign_tmp 1");
         Camera cam = Camera.main;
